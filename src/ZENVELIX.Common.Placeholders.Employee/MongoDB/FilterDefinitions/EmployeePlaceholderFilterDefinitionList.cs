@@ -51,7 +51,7 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.FilterDefinitions
         {
             if (nationalities != null && nationalities.Count > 0)
             {
-                var filterEmp = Builders<PlaceholdersDetails>.Filter.In(emph => emph.Nationality.Value, nationalities);
+                var filterEmp = Builders<PlaceholdersDetails>.Filter.In(emph => emph.Nationality, nationalities.Cast<CountryEnum?>());
                 return Builders<EmployeePlaceholder>.Filter.ElemMatch(x => x.PlaceholdersDetails, filterEmp);
             }
             return Builders<EmployeePlaceholder>.Filter.Empty;
@@ -137,7 +137,7 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.FilterDefinitions
         {
             if (nationalities != null && nationalities.Count > 0)
             {
-                var filterEmp = Builders<PlaceholdersDetails>.Filter.Nin(emph => emph.Nationality.Value, nationalities);
+                var filterEmp = Builders<PlaceholdersDetails>.Filter.Nin(emph => emph.Nationality, nationalities.Cast<CountryEnum?>());
                 return Builders<EmployeePlaceholder>.Filter.ElemMatch(x => x.PlaceholdersDetails, filterEmp);
             }
             return Builders<EmployeePlaceholder>.Filter.Empty;

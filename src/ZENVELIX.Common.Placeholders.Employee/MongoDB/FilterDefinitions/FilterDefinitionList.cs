@@ -57,7 +57,7 @@ public static class FilterDefinitionList
     {
         if (nationalities != null && nationalities.Count > 0)
         {
-            var filter = Builders<PlaceholdersDetails>.Filter.In(emph => emph.Nationality.Value, nationalities);
+            var filter = Builders<PlaceholdersDetails>.Filter.In(emph => emph.Nationality, nationalities.Cast<CountryEnum?>());
             return Builders<EmployeePlaceholder>.Filter.ElemMatch(x => x.PlaceholdersDetails, filter);
         }
         return Builders<EmployeePlaceholder>.Filter.Empty;
@@ -156,7 +156,7 @@ public static class FilterDefinitionList
     {
         if (nationalities != null && nationalities.Count > 0)
         {
-            var filter = Builders<PlaceholdersDetails>.Filter.Nin(emph => emph.Nationality.Value, nationalities);
+            var filter = Builders<PlaceholdersDetails>.Filter.Nin(emph => emph.Nationality, nationalities.Cast<CountryEnum?>());
             return Builders<EmployeePlaceholder>.Filter.ElemMatch(x => x.PlaceholdersDetails, filter);
         }
         return Builders<EmployeePlaceholder>.Filter.Empty;

@@ -240,7 +240,7 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.Repositories
             var filter = Builders<EmployeePlaceholder>.Filter.And(filters);
 
             ProjectionDefinition<EmployeePlaceholder> projection = Builders<EmployeePlaceholder>.Projection
-                .Include(e => e.PlaceholdersDetails.Select(x => x.EmployeeId));
+                .Include("PlaceholdersDetails.EmployeeId");
 
             var result = (await Collection.Find(filter).Project<EmployeePlaceholder>(projection).ToListAsync()).SelectMany(x => x.PlaceholdersDetails).Select(x => x.EmployeeId);
             return result;
