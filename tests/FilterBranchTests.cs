@@ -56,7 +56,7 @@ public class FilterBranchTests : IAsyncLifetime
         Assert.Equal("B", await ForEmployee(new() { Scope = ScopeEnum.Units,
             Company = new() { Locations = [Location(Data.Location2)], Departments = [] } }));
         Assert.Equal("A", await ForEmployee(new() { Scope = ScopeEnum.Units, Company = new() { Departments = [Department(Data.Department1)] } }));
-        Assert.Equal("A,B", await ForEmployee(new() { Scope = ScopeEnum.Units, Company = new() }));
+        Assert.Equal("A,B", await ForEmployee(new() { Scope = ScopeEnum.Units, Company = null }));
 
         Assert.Equal("B", await ForPermission(new() { Scope = ScopeEnum.Units,
             Company = new() { WorkLocations = [Id(Data.Location2)], Departments = [Id(Data.Department2)] } }));

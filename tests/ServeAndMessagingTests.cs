@@ -29,6 +29,12 @@ public class ServeAndMessagingTests
         Assert.Equal(b.Id, Assert.Single(basics).EmployeeId);
         Assert.Equal(new[] { a.Id }, await http.GetFromJsonAsync<List<Guid>>(
             $"{companyId}/getapplicableemployeeidslist?Scope=Units&Company.Departments[0].DepartmentId={Data.Department1}"));
+        Assert.Equal(new[] { a.Id }, await http.GetFromJsonAsync<List<Guid>>(
+            $"{companyId}/getapplicableemployeeidslist?Scope=Units&Company.Locations[0].LocationId={Data.Location1}"));
+        Assert.Equal(new[] { b.Id }, await http.GetFromJsonAsync<List<Guid>>(
+            $"{companyId}/getapplicableemployeeidslist?Scope=Company&Units[0].UnitId={Data.Unit2}&Units[0].Locations[0].LocationId={Data.Location2}"));
+        Assert.Equal(new[] { b.Id }, await http.GetFromJsonAsync<List<Guid>>(
+            $"{companyId}/getapplicableemployeeidslist?Exception.Scope=Company&Exception.Units[0].UnitId={Data.Unit1}"));
         var flattened = await http.GetFromJsonAsync<List<EmployeePlaceholderFlattenedDto>>($"{companyId}/getflattenedlistasync?employeeIds={b.Id}");
         Assert.Equal("B", Assert.Single(flattened).EmployeeCode);
     }

@@ -17,13 +17,13 @@ public class ApplicablesForPermission
 
 public class WorkPermissionApplicableCompany
 {
-    public ICollection<IdMultiLingualNamesDict> WorkLocations { get; set; }
-    public ICollection<IdMultiLingualNamesDict> Departments { get; set; }
+    public List<IdMultiLingualNamesDict> WorkLocations { get; set; } = new();
+    public List<IdMultiLingualNamesDict> Departments { get; set; } = new();
 }
 
 public class WorkPermissionApplicableUnit
 {
     public Guid Id { get; set; }
-    public ICollection<IdMultiLingualNamesDict> WorkLocations { get; set; }
-    public ICollection<IdMultiLingualNamesDict> Departments { get; set; }
+    public List<IdMultiLingualNamesDict> WorkLocations { get; set; } = new();
+    public List<IdMultiLingualNamesDict> Departments { get; set; } = new();
 }

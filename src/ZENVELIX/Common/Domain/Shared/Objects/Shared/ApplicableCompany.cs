@@ -2,15 +2,15 @@ namespace ZENVELIX.Common.Domain.Shared.Objects.Shared;
 
 public class ApplicableCompany
 {
-    public ICollection<ApplicableLocation>? Locations { get; set; }
-    public ICollection<ApplicableDepartment>? Departments { get; set; }
+    public List<ApplicableLocation> Locations { get; set; } = new();
+    public List<ApplicableDepartment> Departments { get; set; } = new();
 }
 
 public class ApplicableUnit
 {
     public Guid UnitId { get; set; }
-    public ICollection<ApplicableLocation>? Locations { get; set; }
-    public ICollection<ApplicableDepartment>? Departments { get; set; }
+    public List<ApplicableLocation> Locations { get; set; } = new();
+    public List<ApplicableDepartment> Departments { get; set; } = new();
 }
 
 public class ApplicableLocation
