@@ -62,6 +62,12 @@ public class FilterBranchTests : IAsyncLifetime
             Company = new() { WorkLocations = [Id(Data.Location2)], Departments = [Id(Data.Department2)] } }));
         Assert.Equal("A", await ForPermission(new() { Scope = ScopeEnum.Units, Company = new() { WorkLocations = [Id(Data.Location1)], Departments = [] } }));
         Assert.Equal("B", await ForPermission(new() { Scope = ScopeEnum.Units, Company = new() { Departments = [Id(Data.Department2)] } }));
+
+        // departments left null: the locations alone decide, or no one when none are named
+        Assert.Equal("A", await ForEmployee(new() { Scope = ScopeEnum.Units, Company = new() { Locations = [Location(Data.Location1)], Departments = null } }));
+        Assert.Equal("", await ForEmployee(new() { Scope = ScopeEnum.Units, Company = new() { Locations = [], Departments = null } }));
+        Assert.Equal("B", await ForPermission(new() { Scope = ScopeEnum.Units, Company = new() { WorkLocations = [Id(Data.Location2)], Departments = null } }));
+        Assert.Equal("", await ForPermission(new() { Scope = ScopeEnum.Units, Company = new() { WorkLocations = null, Departments = null } }));
     }
 
     [Fact]
@@ -81,6 +87,12 @@ public class FilterBranchTests : IAsyncLifetime
             WorkLocations = [Id(Data.Location2)], Departments = [Id(Data.Department1)] }] }));
         Assert.Equal("A", await ForPermission(new() { Units = [new() { Id = Data.Unit1, WorkLocations = [Id(Data.Location1)], Departments = [] }] }));
         Assert.Equal("B", await ForPermission(new() { Units = [new() { Id = Data.Unit2, Departments = [Id(Data.Department2)] }] }));
+
+        // a unit with no locations and no departments named is the whole unit; null departments are none
+        Assert.Equal("A", await ForEmployee(new() { Units = [new() { UnitId = Data.Unit1 }] }));
+        Assert.Equal("B", await ForPermission(new() { Units = [new() { Id = Data.Unit2 }] }));
+        Assert.Equal("A", await ForEmployee(new() { Units = [new() { UnitId = Data.Unit1, Locations = [Location(Data.Location1)], Departments = null }] }));
+        Assert.Equal("B", await ForPermission(new() { Units = [new() { Id = Data.Unit2, WorkLocations = [Id(Data.Location2)], Departments = null }] }));
     }
 
     [Fact]
@@ -91,14 +103,31 @@ public class FilterBranchTests : IAsyncLifetime
         Assert.Equal("B", await ForEmployee(new() { Scope = ScopeEnum.Units,
             Exception = new() { Company = new() { Locations = [Location(Data.Location1)], Departments = [Department(Data.Department1)] } } }));
         Assert.Equal("A", await ForEmployee(new() { Exception = new() { Units = [new() { UnitId = Data.Unit2, Locations = [], Departments = [] }] } }));
-        // a unit exception with departments keeps the employees of that unit outside those departments
-        Assert.Equal("A", await ForEmployee(new() { Exception = new() { Units = [new() { UnitId = Data.Unit1, Departments = [Department(Data.Department2)] }] } }));
+        // a unit exception with departments leaves out only the employees of that unit in those departments
+        Assert.Equal("B", await ForEmployee(new() { Exception = new() { Units = [new() { UnitId = Data.Unit1, Departments = [Department(Data.Department1)] }] } }));
+        Assert.Equal("B", await ForEmployee(new() { Exception = new() { Units = [new() { UnitId = Data.Unit1, Locations = [Location(Data.Location1)] }] } }));
+        // each excepted unit is left out, and a company exception leaves out only who is in its locations and departments
+        Assert.Equal("", await ForEmployee(new() { Exception = new() { Units = [new() { UnitId = Data.Unit1 }, new() { UnitId = Data.Unit2 }] } }));
+        Assert.Equal("A,B", await ForEmployee(new() { Scope = ScopeEnum.Units,
+            Exception = new() { Company = new() { Locations = [Location(Data.Location1)], Departments = [Department(Data.Department2)] } } }));
+        Assert.Equal("A", await ForEmployee(new() { Exception = new() { Units = [new() { UnitId = Data.Unit2, Locations = null, Departments = null }] } }));
+        Assert.Equal("B", await ForEmployee(new() { Scope = ScopeEnum.Units, Exception = new() { Company = new() { Locations = [Location(Data.Location1)], Departments = null } } }));
+        Assert.Equal("A,B", await ForEmployee(new() { Scope = ScopeEnum.Units, Exception = new() { Company = new() { Locations = [], Departments = null } } }));
 
         Assert.Equal("A", await ForPermission(new() { Exception = new() { Nationality = [CountryEnum.UnitedArabEmirates] } }));
         Assert.Equal("B", await ForPermission(new() { Exception = new() { Designations = [Id(Data.Designation1)] } }));
         Assert.Equal("A", await ForPermission(new() { Scope = ScopeEnum.Units,
             Exception = new() { Company = new() { WorkLocations = [Id(Data.Location2)], Departments = [] } } }));
         Assert.Equal("B", await ForPermission(new() { Exception = new() { Units = [new() { Id = Data.Unit1, WorkLocations = [], Departments = [] }] } }));
+        Assert.Equal("A", await ForPermission(new() { Exception = new() { Units = [new() { Id = Data.Unit2, Departments = [Id(Data.Department2)] }] } }));
+        Assert.Equal("A", await ForPermission(new() { Exception = new() { Units = [new() { Id = Data.Unit2,
+            WorkLocations = [Id(Data.Location2)], Departments = [Id(Data.Department2)] }] } }));
+        Assert.Equal("", await ForPermission(new() { Exception = new() { Units = [new() { Id = Data.Unit1 }, new() { Id = Data.Unit2 }] } }));
+        Assert.Equal("A,B", await ForPermission(new() { Scope = ScopeEnum.Units,
+            Exception = new() { Company = new() { WorkLocations = [Id(Data.Location2)], Departments = [Id(Data.Department1)] } } }));
+        Assert.Equal("B", await ForPermission(new() { Exception = new() { Units = [new() { Id = Data.Unit1, WorkLocations = null, Departments = null }] } }));
+        Assert.Equal("A", await ForPermission(new() { Scope = ScopeEnum.Units, Exception = new() { Company = new() { WorkLocations = [Id(Data.Location2)], Departments = null } } }));
+        Assert.Equal("A,B", await ForPermission(new() { Scope = ScopeEnum.Units, Exception = new() { Company = new() { WorkLocations = null, Departments = null } } }));
     }
 
     [Fact]

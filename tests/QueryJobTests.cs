@@ -84,6 +84,13 @@ public class QueryJobTests
         var everyone = await app.GetApplicableEmployeeBasicsList(companyId, null);
         Assert.Equal(new[] { a.Id, b.Id }.Order(), everyone.Select(e => e.EmployeeId).Order());
         Assert.Equal(new[] { b.Id }, await app.GetApplicableEmployeeIdsList(companyId, female));
+
+        // the basics come from the active details, wherever they stand in the list
+        var moved = Data.Placeholder(companyId, "M", 1, 2);
+        moved.PlaceholdersDetails.Reverse();
+        await app.CreateEmployeePlaceholderAsync(moved, isConsumer: false);
+        var male = Assert.Single(await app.GetApplicableEmployeeBasicsList(companyId, new ApplicableForEmployee { Genders = [GenderEnum.Male] }), e => e.EmployeeCode == "M");
+        Assert.Equal((moved.PlaceholdersDetails[1].Id, GenderEnum.Male, true), (male.EmployeePlaceholderId, male.Gender, male.IsActive));
     }
 
     [Fact]
@@ -91,10 +98,14 @@ public class QueryJobTests
     {
         var app = TestApp.Library();
         var (companyId, a, _) = await Data.SeedAsync(app);
+        var moved = Data.Placeholder(companyId, "M", 1, 2);
+        moved.PlaceholdersDetails.Reverse();
+        await app.CreateEmployeePlaceholderAsync(moved, isConsumer: false);
 
-        var flattened = Assert.Single(await app.GetFlattenedListAsync(companyId, [a.Id]));
+        var flattened = await app.GetFlattenedListAsync(companyId, [a.Id, moved.Id]);
 
-        Assert.Equal((a.Id, "A", companyId, GenderEnum.Male, MaritalStatusEnum.Single, new DateTime(2024, 1, 1)),
-            (flattened.EmployeeId, flattened.EmployeeCode, flattened.CompanyId, flattened.Gender, flattened.MaritalStatus, flattened.DateOfJoining.Date));
+        Assert.Equal(new[] { (a.Id, "A", companyId, GenderEnum.Male, MaritalStatusEnum.Single, new DateTime(2024, 1, 1), true),
+                (moved.Id, "M", companyId, GenderEnum.Male, MaritalStatusEnum.Single, new DateTime(2024, 1, 1), true) },
+            flattened.OrderBy(f => f.EmployeeCode).Select(f => (f.EmployeeId, f.EmployeeCode, f.CompanyId, f.Gender, f.MaritalStatus, f.DateOfJoining.Date, f.IsActive)));
     }
 }

@@ -42,7 +42,11 @@ public static class TestApp
     /// <summary>The example's `serve`, started on a free port; its address is the first of app.Urls.</summary>
     public static async Task<WebApplication> StartServeAsync()
     {
-        var builder = WebApplication.CreateBuilder(new WebApplicationOptions { ApplicationName = typeof(ServeModule).Assembly.GetName().Name });
+        var builder = WebApplication.CreateBuilder(new WebApplicationOptions
+        {
+            ApplicationName = typeof(ServeModule).Assembly.GetName().Name,
+            EnvironmentName = Environments.Development // checks the scopes of what the bus resolves
+        });
         builder.Configuration.AddInMemoryCollection(Settings(Guid.NewGuid().ToString("N")));
         builder.WebHost.UseUrls("http://127.0.0.1:0");
         builder.AddApplication<ServeModule>();

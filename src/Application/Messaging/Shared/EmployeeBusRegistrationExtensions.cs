@@ -83,15 +83,13 @@ namespace ZENVELIX.Common.Placeholders.Employee.Application.Messaging.Shared
                     {
                         ep.Durable = true;
                         ep.Lazy = true;
-                        var consumerService = context.GetService<TCreateConsumer>();
-                        ep.Instance(consumerService);
+                        ep.ConfigureConsumer<TCreateConsumer>(context);
                     });
                     busCfg.ReceiveEndpoint(updateEndpoint, ep =>
                     {
                         ep.Durable = true;
                         ep.Lazy = true;
-                        var consumerService = context.GetService<TUpdateConsumer>();
-                        ep.Instance(consumerService);
+                        ep.ConfigureConsumer<TUpdateConsumer>(context);
                     });
                 });
             });

@@ -93,7 +93,7 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.FilterDefinitions
 
                     if (company.WorkLocations?.Count > 0)
                     {
-                        if (company.Departments?.Count <= 0)
+                        if ((company.Departments?.Count ?? 0) <= 0)
                         {
                             var locationMatches = company.WorkLocations.Select(x => x.Id).ToList();
                             var unitApplicableWorkLocation = Builders<PlaceholdersDetails>.Filter.In(x => x.WorkLocation.Id, locationMatches);
@@ -105,7 +105,7 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.FilterDefinitions
                     }
 
 
-                    var departmentMatches = company.Departments.Select(x => x.Id).ToList();
+                    var departmentMatches = (company.Departments ?? new()).Select(x => x.Id).ToList();
                     var unitApplicableDept = Builders<PlaceholdersDetails>.Filter.In(y => y.Department.Id, departmentMatches);
                     var activeFilterEmp = Builders<PlaceholdersDetails>.Filter.Where(x => x.IsActive == true);
                     var filterEmployee = Builders<PlaceholdersDetails>.Filter.And(activeFilterEmp, unitApplicableDept);
@@ -168,7 +168,7 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.FilterDefinitions
                             var deptMatches = company.Departments.Select(x => x.Id).ToList();
                             var unitApplicableWorkLocation = Builders<PlaceholdersDetails>.Filter.Nin(x => x.WorkLocation.Id, locationMatches);
                             var unitApplicableDepartment = Builders<PlaceholdersDetails>.Filter.Nin(y => y.Department.Id, deptMatches);
-                            var unitApplicable = Builders<PlaceholdersDetails>.Filter.And(unitApplicableWorkLocation, unitApplicableDepartment);
+                            var unitApplicable = Builders<PlaceholdersDetails>.Filter.Or(unitApplicableWorkLocation, unitApplicableDepartment);
                             var activeFilter = Builders<PlaceholdersDetails>.Filter.Where(x => x.IsActive == true);
                             var filterEmp = Builders<PlaceholdersDetails>.Filter.And(activeFilter, unitApplicable);
                             return Builders<EmployeePlaceholder>.Filter.ElemMatch(x => x.PlaceholdersDetails, filterEmp);
@@ -178,7 +178,7 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.FilterDefinitions
 
                     if (company.WorkLocations?.Count > 0)
                     {
-                        if (company.Departments?.Count <= 0)
+                        if ((company.Departments?.Count ?? 0) <= 0)
                         {
                             var locationMatches = company.WorkLocations.Select(x => x.Id).ToList();
                             var unitApplicableWorkLocation = Builders<PlaceholdersDetails>.Filter.Nin(x => x.WorkLocation.Id, locationMatches);
@@ -190,7 +190,7 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.FilterDefinitions
                     }
 
 
-                    var departmentMatches = company.Departments.Select(x => x.Id).ToList();
+                    var departmentMatches = (company.Departments ?? new()).Select(x => x.Id).ToList();
                     var unitApplicableDept = Builders<PlaceholdersDetails>.Filter.Nin(y => y.Department.Id, departmentMatches);
                     var activeFilterEmp = Builders<PlaceholdersDetails>.Filter.Where(x => x.IsActive == true);
                     var filterEmployee = Builders<PlaceholdersDetails>.Filter.And(activeFilterEmp, unitApplicableDept);
@@ -208,7 +208,7 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.FilterDefinitions
                     if (units.Select(x => x.Id).Count() > 0)
                     {
                         var unitFilterList = units.Select(x => BuildNotInUnitApplicableFilter(x)).ToList();
-                        var unitApplicableFilter = Builders<PlaceholdersDetails>.Filter.Or(unitFilterList);
+                        var unitApplicableFilter = Builders<PlaceholdersDetails>.Filter.And(unitFilterList);
                         var activeFilterEmpployee = Builders<PlaceholdersDetails>.Filter.Where(x => x.IsActive == true);
                         var filterEmployeeDetail = Builders<PlaceholdersDetails>.Filter.And(activeFilterEmpployee, unitApplicableFilter);
                         return Builders<EmployeePlaceholder>.Filter.ElemMatch(x => x.PlaceholdersDetails, filterEmployeeDetail);
@@ -238,7 +238,7 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.FilterDefinitions
             }
             if (unitApplicable.WorkLocations?.Count > 0)
             {
-                if (unitApplicable.Departments?.Count <= 0)
+                if ((unitApplicable.Departments?.Count ?? 0) <= 0)
                 {
                     var locationMatches = unitApplicable.WorkLocations.Select(x => x.Id).ToList();
                     var unitApplicableUnit = Builders<PlaceholdersDetails>.Filter.Eq(emphd => emphd.Unit.Id, unitApplicable.Id);
@@ -247,6 +247,13 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.FilterDefinitions
 
                 }
 
+            }
+            if ((unitApplicable.WorkLocations?.Count ?? 0) <= 0)
+            {
+                if ((unitApplicable.Departments?.Count ?? 0) <= 0)
+                {
+                    return Builders<PlaceholdersDetails>.Filter.Eq(emphd => emphd.Unit.Id, unitApplicable.Id);
+                }
             }
             var deptMatch = unitApplicable.Departments.Select(x => x.Id).ToList();
             var isolatedAppUnitFilter = Builders<PlaceholdersDetails>.Filter.Eq(emphd => emphd.Unit.Id, unitApplicable.Id);
@@ -263,37 +270,37 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.FilterDefinitions
                 {
                     var locationMatches = unitApplicable.Departments.Select(x => x.Id).ToList();
                     var deptMatches = unitApplicable.WorkLocations.Select(x => x.Id).ToList();
-                    var unitApplicableUnit = Builders<PlaceholdersDetails>.Filter.Eq(emphd => emphd.Unit.Id, unitApplicable.Id);
+                    var unitApplicableUnit = Builders<PlaceholdersDetails>.Filter.Ne(emphd => emphd.Unit.Id, unitApplicable.Id);
                     var unitApplicableWorkLocation = Builders<PlaceholdersDetails>.Filter.Nin(emphd => emphd.Department.Id, locationMatches);
                     var unitApplicableDepartment = Builders<PlaceholdersDetails>.Filter.Nin(emphd => emphd.WorkLocation.Id, deptMatches);
-                    return Builders<PlaceholdersDetails>.Filter.And(unitApplicableUnit, unitApplicableWorkLocation, unitApplicableDepartment);
+                    return Builders<PlaceholdersDetails>.Filter.Or(unitApplicableUnit, unitApplicableWorkLocation, unitApplicableDepartment);
 
                 }
 
             }
             if (unitApplicable.WorkLocations?.Count > 0)
             {
-                if (unitApplicable.Departments?.Count <= 0)
+                if ((unitApplicable.Departments?.Count ?? 0) <= 0)
                 {
                     var locationMatches = unitApplicable.WorkLocations.Select(x => x.Id).ToList();
-                    var unitApplicableUnit = Builders<PlaceholdersDetails>.Filter.Eq(emphd => emphd.Unit.Id, unitApplicable.Id);
+                    var unitApplicableUnit = Builders<PlaceholdersDetails>.Filter.Ne(emphd => emphd.Unit.Id, unitApplicable.Id);
                     var unitApplicableWorkLocation = Builders<PlaceholdersDetails>.Filter.Nin(emphd => emphd.WorkLocation.Id, locationMatches);
-                    return Builders<PlaceholdersDetails>.Filter.And(unitApplicableUnit, unitApplicableWorkLocation);
+                    return Builders<PlaceholdersDetails>.Filter.Or(unitApplicableUnit, unitApplicableWorkLocation);
 
                 }
 
             }
-            if (unitApplicable.WorkLocations?.Count <= 0)
+            if ((unitApplicable.WorkLocations?.Count ?? 0) <= 0)
             {
-                if (unitApplicable.Departments?.Count <= 0)
+                if ((unitApplicable.Departments?.Count ?? 0) <= 0)
                 {
                     return Builders<PlaceholdersDetails>.Filter.Ne(emphd => emphd.Unit.Id, unitApplicable.Id);
                 }
             }
             var deptMatch = unitApplicable.Departments.Select(x => x.Id).ToList();
-            var isolatedAppUnitFilter = Builders<PlaceholdersDetails>.Filter.Eq(emphd => emphd.Unit.Id, unitApplicable.Id);
+            var isolatedAppUnitFilter = Builders<PlaceholdersDetails>.Filter.Ne(emphd => emphd.Unit.Id, unitApplicable.Id);
             var isolatedApplicableDepartmentFilter = Builders<PlaceholdersDetails>.Filter.Nin(emphd => emphd.Department.Id, deptMatch);
-            return Builders<PlaceholdersDetails>.Filter.And(isolatedAppUnitFilter, isolatedApplicableDepartmentFilter);
+            return Builders<PlaceholdersDetails>.Filter.Or(isolatedAppUnitFilter, isolatedApplicableDepartmentFilter);
         }
     }
 }

@@ -111,7 +111,7 @@ public static class FilterDefinitionList
 
                     if (company.Locations?.Count > 0)
                     {
-                        if (company.Departments?.Count <= 0)
+                        if ((company.Departments?.Count ?? 0) <= 0)
                         {
                             var locationsId = company.Locations.Select(x => x.LocationId).ToList();
 
@@ -124,7 +124,7 @@ public static class FilterDefinitionList
                         }
                     }
 
-                    var departmentsIds = company.Departments.Select(x => x.DepartmentId).ToList();
+                    var departmentsIds = (company.Departments ?? new()).Select(x => x.DepartmentId).ToList();
 
                     var depFilter = Builders<PlaceholdersDetails>.Filter.In(y => y.Department.Id, departmentsIds);
 
@@ -198,7 +198,7 @@ public static class FilterDefinitionList
 
                             var departmentFilter = Builders<PlaceholdersDetails>.Filter.Nin(y => y.Department.Id, departmentsId);
 
-                            var compFilter = Builders<PlaceholdersDetails>.Filter.And(locationFilter,
+                            var compFilter = Builders<PlaceholdersDetails>.Filter.Or(locationFilter,
                                 departmentFilter);
 
                             var isActiveFilterCompUnit = Builders<PlaceholdersDetails>.Filter.Where(x => x.IsActive == true);
@@ -210,7 +210,7 @@ public static class FilterDefinitionList
 
                     if (company.Locations?.Count > 0)
                     {
-                        if (company.Departments?.Count <= 0)
+                        if ((company.Departments?.Count ?? 0) <= 0)
                         {
                             var locationsId = company.Locations.Select(x => x.LocationId).ToList();
 
@@ -223,7 +223,7 @@ public static class FilterDefinitionList
                         }
                     }
 
-                    var departmentsIds = company.Departments.Select(x => x.DepartmentId).ToList();
+                    var departmentsIds = (company.Departments ?? new()).Select(x => x.DepartmentId).ToList();
 
                     var depFilter = Builders<PlaceholdersDetails>.Filter.Nin(y => y.Department.Id, departmentsIds);
 
@@ -240,7 +240,7 @@ public static class FilterDefinitionList
         {
             if (units.Select(x => x.UnitId).Count() > 0)
             {
-                var compUnitFilter = Builders<PlaceholdersDetails>.Filter.Or(
+                var compUnitFilter = Builders<PlaceholdersDetails>.Filter.And(
                        units.Select(x => BuildNotInUnitApplicableFilter(x)));
                 var isActiveFilter = Builders<PlaceholdersDetails>.Filter.Where(x => x.IsActive == true);
                 var resultFilter = Builders<PlaceholdersDetails>.Filter.And(isActiveFilter, compUnitFilter);
@@ -270,7 +270,7 @@ public static class FilterDefinitionList
 
         if (unitApplicable.Locations?.Count > 0)
         {
-            if (unitApplicable.Departments?.Count <= 0)
+            if ((unitApplicable.Departments?.Count ?? 0) <= 0)
             {
                 var locationsId = unitApplicable.Locations.Select(x => x.LocationId).ToList();
 
@@ -278,6 +278,14 @@ public static class FilterDefinitionList
                 var locFilter = Builders<PlaceholdersDetails>.Filter.In(emphd => emphd.WorkLocation.Id, locationsId);
 
                 return Builders<PlaceholdersDetails>.Filter.And(unitFilter, locFilter);
+            }
+        }
+
+        if ((unitApplicable.Locations?.Count ?? 0) <= 0)
+        {
+            if ((unitApplicable.Departments?.Count ?? 0) <= 0)
+            {
+                return Builders<PlaceholdersDetails>.Filter.Eq(emphd => emphd.Unit.Id, unitApplicable.UnitId);
             }
         }
 
@@ -299,30 +307,30 @@ public static class FilterDefinitionList
                 var departmentsIds = unitApplicable.Departments.Select(x => x.DepartmentId).ToList();
                 var locationsId = unitApplicable.Locations.Select(x => x.LocationId).ToList();
 
-                var unitFilter = Builders<PlaceholdersDetails>.Filter.Eq(emphd => emphd.Unit.Id, unitApplicable.UnitId);
+                var unitFilter = Builders<PlaceholdersDetails>.Filter.Ne(emphd => emphd.Unit.Id, unitApplicable.UnitId);
                 var depFilter = Builders<PlaceholdersDetails>.Filter.Nin(emphd => emphd.Department.Id, departmentsIds);
                 var locFilter = Builders<PlaceholdersDetails>.Filter.Nin(emphd => emphd.WorkLocation.Id, locationsId);
 
-                return Builders<PlaceholdersDetails>.Filter.And(unitFilter, depFilter, locFilter);
+                return Builders<PlaceholdersDetails>.Filter.Or(unitFilter, depFilter, locFilter);
             }
         }
 
         if (unitApplicable.Locations?.Count > 0)
         {
-            if (unitApplicable.Departments?.Count <= 0)
+            if ((unitApplicable.Departments?.Count ?? 0) <= 0)
             {
                 var locationsId = unitApplicable.Locations.Select(x => x.LocationId).ToList();
 
-                var unitFilter = Builders<PlaceholdersDetails>.Filter.Eq(emphd => emphd.Unit.Id, unitApplicable.UnitId);
+                var unitFilter = Builders<PlaceholdersDetails>.Filter.Ne(emphd => emphd.Unit.Id, unitApplicable.UnitId);
                 var locFilter = Builders<PlaceholdersDetails>.Filter.Nin(emphd => emphd.WorkLocation.Id, locationsId);
 
-                return Builders<PlaceholdersDetails>.Filter.And(unitFilter, locFilter);
+                return Builders<PlaceholdersDetails>.Filter.Or(unitFilter, locFilter);
             }
         }
 
-        if (unitApplicable.Locations?.Count <= 0)
+        if ((unitApplicable.Locations?.Count ?? 0) <= 0)
         {
-            if (unitApplicable.Departments?.Count <= 0)
+            if ((unitApplicable.Departments?.Count ?? 0) <= 0)
             {
                 return Builders<PlaceholdersDetails>.Filter.Ne(emphd => emphd.Unit.Id, unitApplicable.UnitId);
             }
@@ -330,10 +338,10 @@ public static class FilterDefinitionList
 
         var deptmentsIds = unitApplicable.Departments.Select(x => x.DepartmentId).ToList();
 
-        var unitFilter1 = Builders<PlaceholdersDetails>.Filter.Eq(emphd => emphd.Unit.Id, unitApplicable.UnitId);
+        var unitFilter1 = Builders<PlaceholdersDetails>.Filter.Ne(emphd => emphd.Unit.Id, unitApplicable.UnitId);
         var depFilter1 = Builders<PlaceholdersDetails>.Filter.Nin(emphd => emphd.Department.Id, deptmentsIds);
 
-        return Builders<PlaceholdersDetails>.Filter.And(unitFilter1, depFilter1);
+        return Builders<PlaceholdersDetails>.Filter.Or(unitFilter1, depFilter1);
     }
 
     public static FilterDefinition<EmployeePlaceholder> PlaceholderDetailIsActiveFilter(bool value)

@@ -199,17 +199,17 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.Repositories
                 {
                     EmployeeCode = x.EmployeeCode,
                     CompanyId = x.CompanyId,
-                    EmployeeName = x.PlaceholdersDetails.Select(m => m.EmployeeName).FirstOrDefault(),
-                    DateOfBirth = x.PlaceholdersDetails.Select(t => t.DateOfBirth).FirstOrDefault(),                   
-                    Gender = x.PlaceholdersDetails.Select(ep => ep.Gender).FirstOrDefault(),
-                    MaritalStatus = x.PlaceholdersDetails.Select(pd => pd.MaritalStatus).FirstOrDefault(),
-                    DateOfJoining = x.PlaceholdersDetails.Select(ep => ep.DateOfJoining).FirstOrDefault(),
-                    DateOfConfirmation = x.PlaceholdersDetails.Select(ep => ep.DateOfConfirmation).FirstOrDefault(),
-                    Nationality = x.PlaceholdersDetails.Select(pd => pd.Nationality.Value).FirstOrDefault(),
-                    IsActive = x.PlaceholdersDetails.Select(pd => pd.IsActive).FirstOrDefault(),
-                    CompanyName = x.PlaceholdersDetails.Select(y => y.CompanyNames).FirstOrDefault(),
-                    EmployeeId = x.PlaceholdersDetails.Select(y => y.EmployeeId).FirstOrDefault(),
-                    EmployeePlaceholderId = x.PlaceholdersDetails.Select(y => y.Id).FirstOrDefault()
+                    EmployeeName = x.PlaceholdersDetails.Where(d => d.IsActive).Select(m => m.EmployeeName).FirstOrDefault(),
+                    DateOfBirth = x.PlaceholdersDetails.Where(d => d.IsActive).Select(t => t.DateOfBirth).FirstOrDefault(),                   
+                    Gender = x.PlaceholdersDetails.Where(d => d.IsActive).Select(ep => ep.Gender).FirstOrDefault(),
+                    MaritalStatus = x.PlaceholdersDetails.Where(d => d.IsActive).Select(pd => pd.MaritalStatus).FirstOrDefault(),
+                    DateOfJoining = x.PlaceholdersDetails.Where(d => d.IsActive).Select(ep => ep.DateOfJoining).FirstOrDefault(),
+                    DateOfConfirmation = x.PlaceholdersDetails.Where(d => d.IsActive).Select(ep => ep.DateOfConfirmation).FirstOrDefault(),
+                    Nationality = x.PlaceholdersDetails.Where(d => d.IsActive).Select(pd => pd.Nationality.Value).FirstOrDefault(),
+                    IsActive = x.PlaceholdersDetails.Where(d => d.IsActive).Select(pd => pd.IsActive).FirstOrDefault(),
+                    CompanyName = x.PlaceholdersDetails.Where(d => d.IsActive).Select(y => y.CompanyNames).FirstOrDefault(),
+                    EmployeeId = x.PlaceholdersDetails.Where(d => d.IsActive).Select(y => y.EmployeeId).FirstOrDefault(),
+                    EmployeePlaceholderId = x.PlaceholdersDetails.Where(d => d.IsActive).Select(y => y.Id).FirstOrDefault()
                 });
             });
             return employeePlaceholderFlatteneds;
@@ -240,9 +240,9 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.Repositories
             var filter = Builders<EmployeePlaceholder>.Filter.And(filters);
 
             ProjectionDefinition<EmployeePlaceholder> projection = Builders<EmployeePlaceholder>.Projection
-                .Include("PlaceholdersDetails.EmployeeId");
+                .Include("PlaceholdersDetails.EmployeeId").Include("PlaceholdersDetails.IsActive");
 
-            var result = (await Collection.Find(filter).Project<EmployeePlaceholder>(projection).ToListAsync()).SelectMany(x => x.PlaceholdersDetails).Select(x => x.EmployeeId);
+            var result = (await Collection.Find(filter).Project<EmployeePlaceholder>(projection).ToListAsync()).SelectMany(x => x.PlaceholdersDetails.Where(d => d.IsActive)).Select(x => x.EmployeeId);
             return result;
         }
 
@@ -251,24 +251,24 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.Repositories
             var collection = (await GetDbContextAsync()).Collection<EmployeePlaceholder>();
             var companyFilter = Builders<EmployeePlaceholder>.Filter.Eq(eph => eph.TenantId, CurrentTenant.Id);
             var employeeIdFilter = Builders<EmployeePlaceholder>.Filter.In(eph => eph.Id, employeeIds);
-            var finalFilter = Builders<EmployeePlaceholder>.Filter.And(companyFilter, employeeIdFilter);
+            var finalFilter = Builders<EmployeePlaceholder>.Filter.And(companyFilter, FilterDefinitionList.CompanyFilter(companyId), employeeIdFilter);
             var EmployeePlaceholderList = await collection.Find(finalFilter).ToListAsync();
             List<EmployeePlaceholderFlattened> employeePlaceholderFlatteneds = new List<EmployeePlaceholderFlattened>();
             EmployeePlaceholderList.ForEach(x => employeePlaceholderFlatteneds.Add(new EmployeePlaceholderFlattened
             {                
-                EmployeeName = x.PlaceholdersDetails.Select(m => m.EmployeeName).FirstOrDefault(),
-                EmployeeCode = x.PlaceholdersDetails.Select(t => t.EmployeeCode).FirstOrDefault(),
+                EmployeeName = x.PlaceholdersDetails.Where(d => d.IsActive).Select(m => m.EmployeeName).FirstOrDefault(),
+                EmployeeCode = x.PlaceholdersDetails.Where(d => d.IsActive).Select(t => t.EmployeeCode).FirstOrDefault(),
                 CompanyId = x.CompanyId,
-                DateOfBirth = x.PlaceholdersDetails.Select(pd => pd.DateOfBirth).FirstOrDefault(),
-                Gender = x.PlaceholdersDetails.Select(pd => pd.Gender).FirstOrDefault(),
-                MaritalStatus = x.PlaceholdersDetails.Select(ep => ep.MaritalStatus).FirstOrDefault(),
-                DateOfJoining = x.PlaceholdersDetails.Select(ep => ep.DateOfJoining).FirstOrDefault(),
-                DateOfConfirmation = x.PlaceholdersDetails.Select(pd => pd.DateOfConfirmation).FirstOrDefault(),
-                Nationality = x.PlaceholdersDetails.Select(pd => pd.Nationality.Value).FirstOrDefault(),
-                IsActive = x.PlaceholdersDetails.Select(pd => pd.IsActive).FirstOrDefault(),
-                CompanyName = x.PlaceholdersDetails.Select(y => y.CompanyNames).FirstOrDefault(),
-                EmployeeId = x.PlaceholdersDetails.Select(y => y.EmployeeId).FirstOrDefault(),
-                EmployeePlaceholderId = x.PlaceholdersDetails.Select(y => y.Id).FirstOrDefault()
+                DateOfBirth = x.PlaceholdersDetails.Where(d => d.IsActive).Select(pd => pd.DateOfBirth).FirstOrDefault(),
+                Gender = x.PlaceholdersDetails.Where(d => d.IsActive).Select(pd => pd.Gender).FirstOrDefault(),
+                MaritalStatus = x.PlaceholdersDetails.Where(d => d.IsActive).Select(ep => ep.MaritalStatus).FirstOrDefault(),
+                DateOfJoining = x.PlaceholdersDetails.Where(d => d.IsActive).Select(ep => ep.DateOfJoining).FirstOrDefault(),
+                DateOfConfirmation = x.PlaceholdersDetails.Where(d => d.IsActive).Select(pd => pd.DateOfConfirmation).FirstOrDefault(),
+                Nationality = x.PlaceholdersDetails.Where(d => d.IsActive).Select(pd => pd.Nationality.Value).FirstOrDefault(),
+                IsActive = x.PlaceholdersDetails.Where(d => d.IsActive).Select(pd => pd.IsActive).FirstOrDefault(),
+                CompanyName = x.PlaceholdersDetails.Where(d => d.IsActive).Select(y => y.CompanyNames).FirstOrDefault(),
+                EmployeeId = x.PlaceholdersDetails.Where(d => d.IsActive).Select(y => y.EmployeeId).FirstOrDefault(),
+                EmployeePlaceholderId = x.PlaceholdersDetails.Where(d => d.IsActive).Select(y => y.Id).FirstOrDefault()
             }));
             return employeePlaceholderFlatteneds;
         }

@@ -9,7 +9,7 @@ namespace ZENVELIX.Common.Placeholders.Employee.HttpApi.Controllers
     {
         private readonly IEmployeePlaceholderAppService _appService;
 
-        public EmployeePlaceholderControllerBase(IEmployeePlaceholderAppService appService)
+        public EmployeePlaceholderControllerBase(IEmployeePlaceholderAppService appService) : this()
         {
             _appService = appService;
         }
