@@ -122,8 +122,8 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.FilterDefinitions
                     {
                         var unitFilterList = units.Select(x => BuildUnitApplicableFilter(x)).ToList();
                         var unitApplicableFilter = Builders<PlaceholdersDetails>.Filter.Or(unitFilterList);
-                        var activeFilterEmpployee = Builders<PlaceholdersDetails>.Filter.Where(x => x.IsActive == true);
-                        var filterEmployeeDetail = Builders<PlaceholdersDetails>.Filter.And(activeFilterEmpployee, unitApplicableFilter);
+                        var activeFilterEmployee = Builders<PlaceholdersDetails>.Filter.Where(x => x.IsActive == true);
+                        var filterEmployeeDetail = Builders<PlaceholdersDetails>.Filter.And(activeFilterEmployee, unitApplicableFilter);
                         return Builders<EmployeePlaceholder>.Filter.ElemMatch(x => x.PlaceholdersDetails, filterEmployeeDetail);
                     }
                 }
@@ -209,8 +209,8 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.FilterDefinitions
                     {
                         var unitFilterList = units.Select(x => BuildNotInUnitApplicableFilter(x)).ToList();
                         var unitApplicableFilter = Builders<PlaceholdersDetails>.Filter.And(unitFilterList);
-                        var activeFilterEmpployee = Builders<PlaceholdersDetails>.Filter.Where(x => x.IsActive == true);
-                        var filterEmployeeDetail = Builders<PlaceholdersDetails>.Filter.And(activeFilterEmpployee, unitApplicableFilter);
+                        var activeFilterEmployee = Builders<PlaceholdersDetails>.Filter.Where(x => x.IsActive == true);
+                        var filterEmployeeDetail = Builders<PlaceholdersDetails>.Filter.And(activeFilterEmployee, unitApplicableFilter);
                         return Builders<EmployeePlaceholder>.Filter.ElemMatch(x => x.PlaceholdersDetails, filterEmployeeDetail);
                     }
                 }
@@ -226,12 +226,12 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.FilterDefinitions
             {
                 if (unitApplicable.Departments?.Count > 0)
                 {
-                    var locationMatches = unitApplicable.Departments.Select(x => x.Id).ToList();
-                    var deptMatches = unitApplicable.WorkLocations.Select(x => x.Id).ToList();
+                    var deptMatches = unitApplicable.Departments.Select(x => x.Id).ToList();
+                    var locationMatches = unitApplicable.WorkLocations.Select(x => x.Id).ToList();
                     var unitApplicableUnit = Builders<PlaceholdersDetails>.Filter.Eq(emphd => emphd.Unit.Id, unitApplicable.Id);
-                    var unitApplicableWorkLocation = Builders<PlaceholdersDetails>.Filter.In(emphd => emphd.Department.Id, locationMatches);
-                    var unitApplicableDepartment = Builders<PlaceholdersDetails>.Filter.In(emphd => emphd.WorkLocation.Id, deptMatches);
-                    return Builders<PlaceholdersDetails>.Filter.And(unitApplicableUnit, unitApplicableWorkLocation, unitApplicableDepartment);
+                    var unitApplicableDepartment = Builders<PlaceholdersDetails>.Filter.In(emphd => emphd.Department.Id, deptMatches);
+                    var unitApplicableWorkLocation = Builders<PlaceholdersDetails>.Filter.In(emphd => emphd.WorkLocation.Id, locationMatches);
+                    return Builders<PlaceholdersDetails>.Filter.And(unitApplicableUnit, unitApplicableDepartment, unitApplicableWorkLocation);
 
                 }
 
@@ -268,12 +268,12 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.FilterDefinitions
             {
                 if (unitApplicable.Departments?.Count > 0)
                 {
-                    var locationMatches = unitApplicable.Departments.Select(x => x.Id).ToList();
-                    var deptMatches = unitApplicable.WorkLocations.Select(x => x.Id).ToList();
+                    var deptMatches = unitApplicable.Departments.Select(x => x.Id).ToList();
+                    var locationMatches = unitApplicable.WorkLocations.Select(x => x.Id).ToList();
                     var unitApplicableUnit = Builders<PlaceholdersDetails>.Filter.Ne(emphd => emphd.Unit.Id, unitApplicable.Id);
-                    var unitApplicableWorkLocation = Builders<PlaceholdersDetails>.Filter.Nin(emphd => emphd.Department.Id, locationMatches);
-                    var unitApplicableDepartment = Builders<PlaceholdersDetails>.Filter.Nin(emphd => emphd.WorkLocation.Id, deptMatches);
-                    return Builders<PlaceholdersDetails>.Filter.Or(unitApplicableUnit, unitApplicableWorkLocation, unitApplicableDepartment);
+                    var unitApplicableDepartment = Builders<PlaceholdersDetails>.Filter.Nin(emphd => emphd.Department.Id, deptMatches);
+                    var unitApplicableWorkLocation = Builders<PlaceholdersDetails>.Filter.Nin(emphd => emphd.WorkLocation.Id, locationMatches);
+                    return Builders<PlaceholdersDetails>.Filter.Or(unitApplicableUnit, unitApplicableDepartment, unitApplicableWorkLocation);
 
                 }
 

@@ -128,9 +128,9 @@ public static class FilterDefinitionList
 
                     var depFilter = Builders<PlaceholdersDetails>.Filter.In(y => y.Department.Id, departmentsIds);
 
-                    var isActiveFilter1 = Builders<PlaceholdersDetails>.Filter.Where(x => x.IsActive == true);
-                    var resultFilter1 = Builders<PlaceholdersDetails>.Filter.And(isActiveFilter1, depFilter);
-                    return Builders<EmployeePlaceholder>.Filter.ElemMatch(x => x.PlaceholdersDetails, resultFilter1);
+                    var isActiveFilter = Builders<PlaceholdersDetails>.Filter.Where(x => x.IsActive == true);
+                    var resultFilter = Builders<PlaceholdersDetails>.Filter.And(isActiveFilter, depFilter);
+                    return Builders<EmployeePlaceholder>.Filter.ElemMatch(x => x.PlaceholdersDetails, resultFilter);
                 }
             }
 
@@ -227,9 +227,9 @@ public static class FilterDefinitionList
 
                     var depFilter = Builders<PlaceholdersDetails>.Filter.Nin(y => y.Department.Id, departmentsIds);
 
-                    var isActiveFilter1 = Builders<PlaceholdersDetails>.Filter.Where(x => x.IsActive == true);
-                    var resultFilter1 = Builders<PlaceholdersDetails>.Filter.And(isActiveFilter1, depFilter);
-                    return Builders<EmployeePlaceholder>.Filter.ElemMatch(x => x.PlaceholdersDetails, resultFilter1);
+                    var isActiveFilter = Builders<PlaceholdersDetails>.Filter.Where(x => x.IsActive == true);
+                    var resultFilter = Builders<PlaceholdersDetails>.Filter.And(isActiveFilter, depFilter);
+                    return Builders<EmployeePlaceholder>.Filter.ElemMatch(x => x.PlaceholdersDetails, resultFilter);
                 }
             }
 
@@ -289,10 +289,10 @@ public static class FilterDefinitionList
             }
         }
 
-        var deptmentsIds = unitApplicable.Departments.Select(x => x.DepartmentId).ToList();
+        var deptIds = unitApplicable.Departments.Select(x => x.DepartmentId).ToList();
 
         var unitFilter1 = Builders<PlaceholdersDetails>.Filter.Eq(emphd => emphd.Unit.Id, unitApplicable.UnitId);
-        var depFilter1 = Builders<PlaceholdersDetails>.Filter.In(emphd => emphd.Department.Id, deptmentsIds);
+        var depFilter1 = Builders<PlaceholdersDetails>.Filter.In(emphd => emphd.Department.Id, deptIds);
 
         return Builders<PlaceholdersDetails>.Filter.And(unitFilter1, depFilter1);
     }
@@ -336,10 +336,10 @@ public static class FilterDefinitionList
             }
         }
 
-        var deptmentsIds = unitApplicable.Departments.Select(x => x.DepartmentId).ToList();
+        var deptIds = unitApplicable.Departments.Select(x => x.DepartmentId).ToList();
 
         var unitFilter1 = Builders<PlaceholdersDetails>.Filter.Ne(emphd => emphd.Unit.Id, unitApplicable.UnitId);
-        var depFilter1 = Builders<PlaceholdersDetails>.Filter.Nin(emphd => emphd.Department.Id, deptmentsIds);
+        var depFilter1 = Builders<PlaceholdersDetails>.Filter.Nin(emphd => emphd.Department.Id, deptIds);
 
         return Builders<PlaceholdersDetails>.Filter.Or(unitFilter1, depFilter1);
     }
