@@ -23,7 +23,7 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.Repositories
 
         public async Task<List<EmployeePlaceholder>> FilterByApplicableForPermissionAsync(Guid companyId, ApplicablesForPermission applicable)
         {
-            bool CompanyScope = applicable.Scope == ScopeEnum.Units;
+            bool companyScope = applicable.Scope == ScopeEnum.Units;
             var collection = await GetCollectionAsync();
             var filters = new List<FilterDefinition<EmployeePlaceholder>>
             {
@@ -34,14 +34,14 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.Repositories
                 EmployeePlaceholderFilterDefinitionList.MaritalStatusFilter(applicable.MaritalStatus),
                 EmployeePlaceholderFilterDefinitionList.NationalityFilter(applicable.Nationality),
                 EmployeePlaceholderFilterDefinitionList.DesignationFilter(applicable.Designations),
-                EmployeePlaceholderFilterDefinitionList.CompanyOrUnitFilter(CompanyScope, applicable.Company, applicable.Units)
+                EmployeePlaceholderFilterDefinitionList.CompanyOrUnitFilter(companyScope, applicable.Company, applicable.Units)
             };
 
             if( applicable.Exception != null)
             {
                 filters.Add(EmployeePlaceholderFilterDefinitionList.NotInNationalityFilter(applicable.Exception.Nationality));
                 filters.Add(EmployeePlaceholderFilterDefinitionList.NotInDesignationFilter(applicable.Exception.Designations));
-                filters.Add(EmployeePlaceholderFilterDefinitionList.NotInCompanyOrUnitFilter(CompanyScope, applicable.Exception.Company, applicable.Exception.Units));
+                filters.Add(EmployeePlaceholderFilterDefinitionList.NotInCompanyOrUnitFilter(companyScope, applicable.Exception.Company, applicable.Exception.Units));
             }
 
             var combinedFilter = Builders<EmployeePlaceholder>.Filter.And(filters);
@@ -50,7 +50,7 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.Repositories
 
         public async Task<List<EmployeePlaceholder>> FilterByApplicableForEmployeeAsync(Guid companyId, ApplicableForEmployee applicable)
         {
-            bool CompanyScope = applicable.Scope == ScopeEnum.Units;
+            bool companyScope = applicable.Scope == ScopeEnum.Units;
             var collection = await GetCollectionAsync();
             var filters = new List<FilterDefinition<EmployeePlaceholder>>
             {
@@ -61,14 +61,14 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.Repositories
                 FilterDefinitionList.MaritalStatusFilter(applicable.MaritalStatuses),
                 FilterDefinitionList.NationalityFilter(applicable.Nationalities),
                 FilterDefinitionList.DesignationFilter(applicable.Designations),
-                FilterDefinitionList.CompanyOrUnitFilter(CompanyScope, applicable.Company, applicable.Units)
+                FilterDefinitionList.CompanyOrUnitFilter(companyScope, applicable.Company, applicable.Units)
             };
 
             if (applicable.Exception != null)
             {
                 filters.Add(FilterDefinitionList.NotInNationalityFilter(applicable.Exception.Nationalities));
                 filters.Add(FilterDefinitionList.NotInDesignationFilter(applicable.Exception.Designations));
-                filters.Add(FilterDefinitionList.NotInCompanyOrUnitFilter(CompanyScope, applicable.Exception.Company, applicable.Exception.Units));
+                filters.Add(FilterDefinitionList.NotInCompanyOrUnitFilter(companyScope, applicable.Exception.Company, applicable.Exception.Units));
             }
 
             var combinedFilter = Builders<EmployeePlaceholder>.Filter.And(filters);
@@ -77,13 +77,7 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.Repositories
 
         public async Task<List<EmployeePlaceholder>> GetEmployeePlaceholderListAsync(Guid companyId)
         {
-            List<EmployeePlaceholder> result = (await GetCollectionAsync()).AsQueryable().Where(e => e.TenantId == CurrentTenant.Id && e.CompanyId == companyId && e.IsDeleted == false).ToList();
-            if (result == null)
-            {
-                return null;
-            }
-
-            return result;
+            return (await GetCollectionAsync()).AsQueryable().Where(e => e.TenantId == CurrentTenant.Id && e.CompanyId == companyId && e.IsDeleted == false).ToList();
         }
 
         public async Task<EmployeePlaceholder> GetEmployeePlaceholderAsync(Guid employeeId)
@@ -96,10 +90,7 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.Repositories
                     Builders<PlaceholdersDetails>.Filter.Eq(pd => pd.IsActive, true)
                 )
             );
-            EmployeePlaceholder? result = collection.Find(filter).FirstOrDefault();
-
-            if (result == null) return null;
-            return result;
+            return collection.Find(filter).FirstOrDefault();
         }
 
         public async Task<EmployeePlaceholder?> GetEmployeePlaceholderAsync(string employeeCode) => (await GetCollectionAsync()).AsQueryable().Where(e => e.TenantId == CurrentTenant.Id && e.EmployeeCode == employeeCode && e.IsDeleted == false).FirstOrDefault();
@@ -114,51 +105,44 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.Repositories
 
         public async Task<PlaceholdersDetails?> GetPlaceholderDetailsAsync(Guid employeeId)
         {
-            PlaceholdersDetails? detail = (await GetCollectionAsync()).AsQueryable().Where(e => e.TenantId == CurrentTenant.Id && e.Id == employeeId).SelectMany(e => e.PlaceholdersDetails).Where(pd => pd.IsActive == true).FirstOrDefault();
-
-            if (detail == null)
-            {
-                return null;
-            }
-
-            return detail;
+            return (await GetCollectionAsync()).AsQueryable().Where(e => e.TenantId == CurrentTenant.Id && e.Id == employeeId).SelectMany(e => e.PlaceholdersDetails).Where(pd => pd.IsActive == true).FirstOrDefault();
         }
 
         public async Task<PlaceholdersDetails> CreatePlaceholderDetailsAsync(Guid empId, PlaceholdersDetails placeholderDetails)
         {
-            var Collection = await GetCollectionAsync();
+            var collection = await GetCollectionAsync();
             var filter = Builders<EmployeePlaceholder>.Filter.Eq(plh => plh.Id, empId);
-            await Collection.UpdateOneAsync(filter, Builders<EmployeePlaceholder>.Update.Push(x => x.PlaceholdersDetails, placeholderDetails));
+            await collection.UpdateOneAsync(filter, Builders<EmployeePlaceholder>.Update.Push(x => x.PlaceholdersDetails, placeholderDetails));
             return placeholderDetails;
         }
 
         public async Task<bool> UpdatePlaceholderDetailsAsInActiveAsync(Guid empId, Guid detailsId)
         {
-            var Collection = await GetCollectionAsync();
+            var collection = await GetCollectionAsync();
             FilterDefinition<EmployeePlaceholder> filter = Builders<EmployeePlaceholder>.Filter.And(
                 Builders<EmployeePlaceholder>.Filter.Eq(x => x.Id, empId),
                 Builders<EmployeePlaceholder>.Filter.ElemMatch(x => x.PlaceholdersDetails,Builders<PlaceholdersDetails>.Filter.Eq(pl => pl.Id, detailsId))
             );
-            UpdateResult result = await Collection.UpdateOneAsync(filter, Builders<EmployeePlaceholder>.Update.Set(x => x.PlaceholdersDetails.ElementAt(-1).IsActive, false));
+            UpdateResult result = await collection.UpdateOneAsync(filter, Builders<EmployeePlaceholder>.Update.Set(x => x.PlaceholdersDetails.ElementAt(-1).IsActive, false));
             return result.IsAcknowledged && result.MatchedCount > 0;
         }
 
         public async Task<bool> UpdatePlaceholderDetailsAsPublishedAsync(Guid empId, Guid detailsId)
         {
-            var Collection = await GetCollectionAsync();
+            var collection = await GetCollectionAsync();
             FilterDefinition<EmployeePlaceholder> filter = Builders<EmployeePlaceholder>.Filter.Eq(x => x.Id, empId) &
                 Builders<EmployeePlaceholder>.Filter.ElemMatch(pl => pl.PlaceholdersDetails, Builders<PlaceholdersDetails>.Filter.Eq(plh => plh.Id, detailsId)); 
-            UpdateResult result = await Collection.UpdateOneAsync(filter, Builders<EmployeePlaceholder>.Update.Set(x => x.PlaceholdersDetails.ElementAt(-1).IsPublished, true));
+            UpdateResult result = await collection.UpdateOneAsync(filter, Builders<EmployeePlaceholder>.Update.Set(x => x.PlaceholdersDetails.ElementAt(-1).IsPublished, true));
             return result.IsAcknowledged && result.ModifiedCount > 0;
         }
 
         public async Task<List<EmployeePlaceholderFlattened>> GetApplicableEmployeeBasicsList(Guid companyId, ApplicableForEmployee applicable)
         {
-            var Collection = await GetCollectionAsync();
+            var collection = await GetCollectionAsync();
             FilterDefinition<EmployeePlaceholder> filter;
             if (applicable != null)
             {
-                bool CompanyScope = applicable.Scope == ScopeEnum.Units;
+                bool companyScope = applicable.Scope == ScopeEnum.Units;
                 var filters = new List<FilterDefinition<EmployeePlaceholder>>
                 {
                     FilterDefinitionList.TenancyFilter(CurrentTenant.Id),
@@ -168,14 +152,14 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.Repositories
                     FilterDefinitionList.MaritalStatusFilter(applicable.MaritalStatuses),
                     FilterDefinitionList.NationalityFilter(applicable.Nationalities),
                     FilterDefinitionList.DesignationFilter(applicable.Designations),
-                    FilterDefinitionList.CompanyOrUnitFilter(CompanyScope, applicable.Company, applicable.Units),
+                    FilterDefinitionList.CompanyOrUnitFilter(companyScope, applicable.Company, applicable.Units),
                     FilterDefinitionList.PlaceholderDetailIsActiveFilter(true)
                 };
                 if (applicable.Exception != null)
                 {
                     filters.Add(FilterDefinitionList.NotInNationalityFilter(applicable.Exception.Nationalities));
                     filters.Add(FilterDefinitionList.NotInDesignationFilter(applicable.Exception.Designations));
-                    filters.Add(FilterDefinitionList.NotInCompanyOrUnitFilter(CompanyScope, applicable.Exception.Company, applicable.Exception.Units));
+                    filters.Add(FilterDefinitionList.NotInCompanyOrUnitFilter(companyScope, applicable.Exception.Company, applicable.Exception.Units));
                 }
                 filter = Builders<EmployeePlaceholder>.Filter.And(filters);
 
@@ -191,9 +175,9 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.Repositories
             }                       
 
 
-            var EmployeePlaceholderList = await Collection.Find(filter).ToListAsync();
+            var employeePlaceholderList = await collection.Find(filter).ToListAsync();
             List<EmployeePlaceholderFlattened> employeePlaceholderFlatteneds = new List<EmployeePlaceholderFlattened>();
-            EmployeePlaceholderList.ForEach(x =>
+            employeePlaceholderList.ForEach(x =>
             {
                 employeePlaceholderFlatteneds.Add(new EmployeePlaceholderFlattened
                 {
@@ -217,8 +201,8 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.Repositories
 
         public async Task<IEnumerable<Guid>> GetApplicableEmployeeIdsList(Guid companyId, ApplicableForEmployee applicable)
         {
-            var Collection = await GetCollectionAsync();
-            bool CompanyScope = applicable.Scope == ScopeEnum.Units;
+            var collection = await GetCollectionAsync();
+            bool companyScope = applicable.Scope == ScopeEnum.Units;
             var filters = new List<FilterDefinition<EmployeePlaceholder>>
             {
                 FilterDefinitionList.TenancyFilter(CurrentTenant.Id),
@@ -228,33 +212,32 @@ namespace ZENVELIX.Common.Placeholders.Employee.MongoDB.Repositories
                 FilterDefinitionList.MaritalStatusFilter(applicable.MaritalStatuses),
                 FilterDefinitionList.NationalityFilter(applicable.Nationalities),
                 FilterDefinitionList.DesignationFilter(applicable.Designations),
-                FilterDefinitionList.CompanyOrUnitFilter(CompanyScope, applicable.Company, applicable.Units),
+                FilterDefinitionList.CompanyOrUnitFilter(companyScope, applicable.Company, applicable.Units),
                 FilterDefinitionList.PlaceholderDetailIsActiveFilter(true)
             };
             if (applicable.Exception != null)
             {
                 filters.Add(FilterDefinitionList.NotInNationalityFilter(applicable.Exception.Nationalities));
                 filters.Add(FilterDefinitionList.NotInDesignationFilter(applicable.Exception.Designations));
-                filters.Add(FilterDefinitionList.NotInCompanyOrUnitFilter(CompanyScope, applicable.Exception.Company, applicable.Exception.Units));
+                filters.Add(FilterDefinitionList.NotInCompanyOrUnitFilter(companyScope, applicable.Exception.Company, applicable.Exception.Units));
             }
             var filter = Builders<EmployeePlaceholder>.Filter.And(filters);
 
             ProjectionDefinition<EmployeePlaceholder> projection = Builders<EmployeePlaceholder>.Projection
                 .Include("PlaceholdersDetails.EmployeeId").Include("PlaceholdersDetails.IsActive");
 
-            var result = (await Collection.Find(filter).Project<EmployeePlaceholder>(projection).ToListAsync()).SelectMany(x => x.PlaceholdersDetails.Where(d => d.IsActive)).Select(x => x.EmployeeId);
-            return result;
+            return (await collection.Find(filter).Project<EmployeePlaceholder>(projection).ToListAsync()).SelectMany(x => x.PlaceholdersDetails.Where(d => d.IsActive)).Select(x => x.EmployeeId);
         }
 
         public async Task<List<EmployeePlaceholderFlattened>> GetFlattenedListAsync(Guid companyId, ICollection<Guid> employeeIds)
         {
             var collection = (await GetDbContextAsync()).Collection<EmployeePlaceholder>();
-            var companyFilter = Builders<EmployeePlaceholder>.Filter.Eq(eph => eph.TenantId, CurrentTenant.Id);
+            var tenantFilter = Builders<EmployeePlaceholder>.Filter.Eq(eph => eph.TenantId, CurrentTenant.Id);
             var employeeIdFilter = Builders<EmployeePlaceholder>.Filter.In(eph => eph.Id, employeeIds);
-            var finalFilter = Builders<EmployeePlaceholder>.Filter.And(companyFilter, FilterDefinitionList.CompanyFilter(companyId), employeeIdFilter);
-            var EmployeePlaceholderList = await collection.Find(finalFilter).ToListAsync();
+            var finalFilter = Builders<EmployeePlaceholder>.Filter.And(tenantFilter, FilterDefinitionList.CompanyFilter(companyId), employeeIdFilter);
+            var employeePlaceholderList = await collection.Find(finalFilter).ToListAsync();
             List<EmployeePlaceholderFlattened> employeePlaceholderFlatteneds = new List<EmployeePlaceholderFlattened>();
-            EmployeePlaceholderList.ForEach(x => employeePlaceholderFlatteneds.Add(new EmployeePlaceholderFlattened
+            employeePlaceholderList.ForEach(x => employeePlaceholderFlatteneds.Add(new EmployeePlaceholderFlattened
             {                
                 EmployeeName = x.PlaceholdersDetails.Where(d => d.IsActive).Select(m => m.EmployeeName).FirstOrDefault(),
                 EmployeeCode = x.PlaceholdersDetails.Where(d => d.IsActive).Select(t => t.EmployeeCode).FirstOrDefault(),

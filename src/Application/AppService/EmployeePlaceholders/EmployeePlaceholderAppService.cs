@@ -35,19 +35,19 @@ namespace ZENVELIX.Common.Placeholders.Employee.Application.AppService.EmployeeP
         public async Task<EmployeePlaceholderDto> GetEmployeePlaceholderAsync(Guid employeeId)
         {
             var entity = await _manager.GetEmployeePlaceholderAsync(employeeId);
-            return ObjectMapper.Map<EmployeePlaceholder, EmployeePlaceholderDto>(entity); ;
+            return ObjectMapper.Map<EmployeePlaceholder, EmployeePlaceholderDto>(entity);
         }
 
         public async Task<EmployeePlaceholderDto> GetEmployeePlaceholderAsync(string employeeCode)
         {
             var entity = await _manager.GetEmployeePlaceholderAsync(employeeCode);
-            return ObjectMapper.Map<EmployeePlaceholder, EmployeePlaceholderDto>(entity); ;
+            return ObjectMapper.Map<EmployeePlaceholder, EmployeePlaceholderDto>(entity);
         }
 
         public async Task<EmployeePlaceholderDto> GetEmployeePlaceholderAsync(Guid companyId, string employeeCode)
         {
             var entity = await _manager.GetEmployeePlaceholderAsync(companyId, employeeCode);
-            return ObjectMapper.Map<EmployeePlaceholder, EmployeePlaceholderDto>(entity); ;
+            return ObjectMapper.Map<EmployeePlaceholder, EmployeePlaceholderDto>(entity);
         }
 
         public async Task<EmployeePlaceholderDto> CreateEmployeePlaceholderAsync(EmployeePlaceholderDto dto, bool isConsumer)
